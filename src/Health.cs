@@ -52,8 +52,9 @@ public class Health : MonoBehaviour
         int finalDamage = Mathf.RoundToInt(amount * multiplier);
         currentHealth -= finalDamage;
 
-        // Hits after death still run here, but Destroy only takes effect at frame end.
-        if (currentHealth <= 0)
+        // Hits after death still run here until Destroy takes effect at frame end; only the
+        // killing hit calls Die, so the reward is paid once.
+        if (currentHealth <= 0 && currentHealth + finalDamage > 0)
             Die();
     }
 
