@@ -70,8 +70,8 @@ namespace UnityEngine
             {
                 building = false;
             }
-            foreach (var o in objects.ToList())
-                Wake(o);
+            foreach (var root in objects.Where(o => o.transform.parent == null).ToList())
+                Wake(root);
         }
 
         /// <summary>
