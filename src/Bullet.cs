@@ -137,7 +137,7 @@ public class Bullet : MonoBehaviour
         if (onEndEffect != null)
         {
             // The end effect spawns whether the bullet hit something or ran out of lifetime.
-            GameObject go = Instantiate(onEndEffect, this.transform.position, Quaternion.identity);
+            Instantiate(onEndEffect, this.transform.position, Quaternion.identity);
         }
         Destroy(gameObject);
     }
