@@ -44,13 +44,13 @@ public class EnemyShooting : MonoBehaviour
         // Nearest across all tags together.
         foreach (var tag in targetTags)
         {
-            foreach (GameObject object_ in GameObject.FindGameObjectsWithTag(tag))
+            foreach (GameObject obj in GameObject.FindGameObjectsWithTag(tag))
             {
-                float dist = Vector2.Distance(transform.position, object_.transform.position);
+                float dist = Vector2.Distance(transform.position, obj.transform.position);
                 if (dist < viewRadius && dist < shortestDistance)
                 {
                     shortestDistance = dist;
-                    nearest = object_.transform;
+                    nearest = obj.transform;
                 }
             }
         }
