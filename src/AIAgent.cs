@@ -97,9 +97,9 @@ public class AIAgent : MonoBehaviour
 
     private Transform FindTarget()
     {
-        GameObject[] players = GameObject.FindGameObjectsWithTag("Soldier"); 
+        GameObject[] soldiers = GameObject.FindGameObjectsWithTag("Soldier"); 
         // Takes the first soldier found in range, not the nearest.
-        foreach (var c in players)
+        foreach (var c in soldiers)
         {
             if (Vector2.Distance(transform.position, c.transform.position) < viewRadius)
             {
